@@ -4,6 +4,8 @@ using UnityEngine;
 [Serializable]
 public partial class ObjectSpin : MonoBehaviour
 {
+    public float DegreesX, DegreesY, DegreesZ;
+
     public virtual void Start() => transform.localRotation = Quaternion.identity;
     
     /// <summary>

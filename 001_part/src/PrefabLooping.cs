@@ -5,6 +5,9 @@ using Random = UnityEngine.Random;
 [Serializable]
 public partial class PrefabLooping : MonoBehaviour
 {
+    public GameObject FXLoop;
+    public float intervalMin, intervalMax, positionFactor, killtime;
+
     /// <summary>
     /// The interval is drawn once here, so each instance repeats at one fixed rate; the first burst
     /// fires immediately.
