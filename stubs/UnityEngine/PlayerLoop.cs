@@ -78,7 +78,7 @@ namespace UnityEngine
                 Send(behaviour, "Start");
             }
             SendAll("FixedUpdate");
-            //PHYSICS
+            Physics.Step(deltaTime);
             SendAll("Update");
             StepCoroutines(c => !c.atEndOfFrame && Time.time >= c.resumeAt);
             foreach (var invoke in invokes.ToList().Where(i => Time.time >= i.next))
@@ -97,7 +97,7 @@ namespace UnityEngine
                 destroys.Remove(destroy);
                 Object.Destroy(destroy.target);
             }
-            //INPUT
+            Input.EndFrame();
         }
 
         /// <summary>Destroys every object and clears the loop's state, as a fresh start of the player.</summary>
@@ -111,6 +111,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             Time.time = 0f;
+            Networking.NetworkServer.Reset();
         }
 
         static List<MonoBehaviour> Live() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
