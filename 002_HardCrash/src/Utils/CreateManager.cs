@@ -4,6 +4,7 @@ namespace HardCrash.Utils
     using MoreMountains.HighroadEngine;
     using MoreMountains.Tools;
     using UnityEngine;
+    using UnityEngine.Networking;
 
     public class CreateManager : Singleton<CreateManager>
     {
@@ -31,6 +32,11 @@ namespace HardCrash.Utils
 
         public void CreatePrefabBoost(GameObject prefab, Vector3 position, Quaternion rotation, IBoost boost)
         {
+            var created = Instantiate(prefab, position, rotation);
+            if (isNet)
+            {
+                NetworkServer.Spawn(created);
+            }
         }
     }
 }
