@@ -70,7 +70,7 @@ public class RaceScene
         Set(Boosts, "meteorPrefab", Make("Meteor", Prefabs.transform));
         BoostPoints = new[] { (new Vector3(20, 0.5f, -25), BoostVariant.Acceleration), (new Vector3(40, 0.5f, 10), BoostVariant.Bomb), (new Vector3(-20, 0.5f, 25), BoostVariant.Rocket) }
             .Select(p => Set(Make("BoostPoint", boosts.transform, p.Item1).AddComponent<BoostSpawner>(), "variant", p.Item2)).ToArray();
-        Set(Box(Make("BoostPointLink", boosts.transform, new Vector3(40, 0.5f, 14)), Vector3.zero, new Vector3(14, 4, 2), true)
+        Set(Box(Make("BoostPointLink", boosts.transform), new Vector3(40, 0.5f, 14), new Vector3(14, 4, 2), true)
             .gameObject.AddComponent<LinkedBoostSpwanerObject>(), "spawner", BoostPoints[1]);
 
         var music = Make("Music").AddComponent<MusicManager>();

@@ -43,6 +43,13 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) => GetButtonUp("key " + key);
 
+        internal static void Reset()
+        {
+            held.Clear();
+            heldBefore.Clear();
+            axes.Clear();
+        }
+
         internal static void EndFrame()
         {
             heldBefore.Clear();

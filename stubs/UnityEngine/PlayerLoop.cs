@@ -111,6 +111,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             Time.time = 0f;
+            Input.Reset();
             Networking.NetworkServer.Reset();
         }
 
