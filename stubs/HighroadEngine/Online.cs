@@ -58,6 +58,8 @@ namespace MoreMountains.HighroadEngine
         protected BaseController _controller;
         protected NetworkRaceManager _networkRaceManager;
 
+        protected virtual void Awake() => _controller = GetComponent<BaseController>();
+
         public abstract void Update();
 
         public abstract void EnableControls();
