@@ -93,7 +93,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform => collider.transform;
     }
 
@@ -128,7 +127,7 @@ namespace UnityEngine
                 }
                 if (near <= far)
                 {
-                    yield return new RaycastHit { collider = collider, distance = near };
+                    yield return new RaycastHit { collider = collider };
                 }
             }
         }

@@ -167,11 +167,8 @@ namespace UnityEngine.Networking
     {
         public enum TransformSyncMode
         {
-            SyncNone,
             SyncTransform,
-            SyncRigidbody2D,
-            SyncRigidbody3D,
-            SyncCharacterController
+            SyncRigidbody3D
         }
 
         public bool syncSpin { get; set; }
