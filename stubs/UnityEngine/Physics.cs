@@ -108,7 +108,7 @@ namespace UnityEngine
 
         static IEnumerable<RaycastHit> Hits(Ray ray, float maxDistance)
         {
-            foreach (var collider in Colliders())
+            foreach (var collider in Object.FindObjectsOfType<Collider>())
             {
                 var (min, max) = collider.Bounds;
                 float near = 0f, far = maxDistance;
@@ -134,22 +134,20 @@ namespace UnityEngine
 
         static float Axis(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
 
-        static List<Collider> Colliders() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()).ToList();
-
         /// <summary>
         /// Moves the bodies, then sends OnTriggerEnter once and OnTriggerStay each step for a trigger
         /// pair, and OnCollisionEnter once for a solid pair, where one side has a Rigidbody.
         /// </summary>
         internal static void Step(float deltaTime)
         {
-            foreach (var body in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToList())
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.Step(deltaTime);
             }
-            var colliders = Colliders();
-            for (int i = 0; i < colliders.Count; i++)
+            var colliders = Object.FindObjectsOfType<Collider>();
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || !a.GetComponent<Rigidbody>() && !b.GetComponent<Rigidbody>())

@@ -115,8 +115,7 @@ namespace UnityEngine
             Networking.NetworkServer.Reset();
         }
 
-        static List<MonoBehaviour> Live() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-            .OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+        static List<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
         internal static void SendAll(string message, params object[] args)
         {
