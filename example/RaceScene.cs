@@ -27,7 +27,7 @@ public class RaceScene
     public readonly OnePlayerCameraManager FrontView;
     public readonly HardCrash.RaceManager Race;
 
-    /// <summary>The track is a loop round a 80 x 50 rectangle; the cars start behind the start line, heading +x.</summary>
+    /// <summary>The track is a loop round a 80 x 50 rectangle; the cars start behind the start line, the last checkpoint, heading +x; each checkpoint faces along the track.</summary>
     public RaceScene(bool withLobby = true)
     {
         SceneManager.LoadScene("Race");
@@ -39,11 +39,12 @@ public class RaceScene
 
         var ground = Box(Make("Ground"), new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200), false);
         ground.gameObject.layer = GroundLayer;
-        Checkpoints = new[] { new Vector3(0, 0, -25), new Vector3(40, 0, 0), new Vector3(0, 0, 25), new Vector3(-40, 0, 0) }
-            .Select((p, i) => Box(Make("Checkpoint" + i), p, i % 2 == 0 ? new Vector3(2, 4, 14) : new Vector3(14, 4, 2), true).transform).ToArray();
+        Checkpoints = new[] { new Vector3(40, 0, 0), new Vector3(0, 0, 25), new Vector3(-40, 0, 0), new Vector3(0, 0, -25) }
+            .Select((p, i) => Box(Make("Checkpoint" + i), p, i % 2 == 1 ? new Vector3(2, 4, 14) : new Vector3(14, 4, 2), true).transform).ToArray();
         foreach (var checkpoint in Checkpoints)
         {
             checkpoint.gameObject.tag = "Checkpoint";
+            checkpoint.rotation = Quaternion.Euler(0, -90 * System.Array.IndexOf(Checkpoints, checkpoint), 0);
         }
 
         Cars = new[] { "Twister", "Blitz", "Chaser", "Storm" }.Select(Car).ToArray();

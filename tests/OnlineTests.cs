@@ -172,8 +172,7 @@ public class OnlineTests
         NetworkServer.Spawn(fast.gameObject);
         NetworkServer.Spawn(slow.gameObject);
 
-        PlayerLoop.Frame(0.02f);
-        PlayerLoop.Frame(0.02f);
+        Play.Seconds(0.06f);
 
         Assert.Equal(new Vector3(8, 0, 0), fast.GetComponent<Rigidbody>().velocity);
         Assert.Equal(new Vector3(2.4f, 0, 0), local.GetComponent<Rigidbody>().velocity);

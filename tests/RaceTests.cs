@@ -257,6 +257,17 @@ public class RaceTests
         PlayerLoop.Frame(0.02f);
         Assert.Equal(scene.Checkpoints[1].position, car.transform.position);
 
+        foreach (var checkpoint in scene.Checkpoints.Skip(2))
+        {
+            car.transform.position = checkpoint.position;
+            PlayerLoop.Frame(0.02f);
+        }
+        car.transform.position = Vector3.zero;
+        Play.Release("Player1SnapAction");
+        Play.Release("Player1SnapAction");
+        PlayerLoop.Frame(0.02f);
+        Assert.Equal(scene.Checkpoints[3].position, car.transform.position);
+
         RaceScene.Set(scene.Views[0], "buttonNames", new string[0]);
         Play.Seconds(2);
         Play.Release("Player1SnapAction");
@@ -340,20 +351,20 @@ public class RaceTests
         var bot = Play.Car("bot2");
         var human = Play.Car("player1");
 
-        Play.Seconds(20);
-        Assert.True(bot.CurrentLap >= 1);
-        Assert.Equal(0, human.CurrentGasPedalAmount);
-
-        while (bot.Score % 4 != 2)
+        while (bot.Score < 4)
         {
             PlayerLoop.Frame(0.02f);
         }
+        Assert.Equal(1, bot.CurrentLap);
+        Assert.Equal(0, human.CurrentGasPedalAmount);
+
         Play.Seconds(0.5f);
         bot.GetComponent<Rigidbody>().drag = 50;
         Play.Seconds(4.5f);
-        Assert.NotEqual(scene.Checkpoints[1].position, bot.transform.position);
+        Assert.NotEqual(scene.Checkpoints[3].position, bot.transform.position);
         Play.Seconds(1);
-        Assert.Equal(scene.Checkpoints[1].position, bot.transform.position);
+        Assert.Equal(scene.Checkpoints[3].position, bot.transform.position);
+        Assert.Equal(1, bot.CurrentLap);
 
         bot.GetComponent<Rigidbody>().drag = 0.3f;
         int score = bot.Score;
@@ -361,27 +372,43 @@ public class RaceTests
         Assert.True(bot.Score >= score + 2);
     }
 
+    static Rigidbody Body(string tag, Vector3 position, float mass, float speed)
+    {
+        var body = new GameObject(tag);
+        body.tag = tag;
+        RaceScene.Box(body, position, Vector3.one * 2, false);
+        var rigidbody = body.AddComponent<Rigidbody>();
+        rigidbody.mass = mass;
+        rigidbody.velocity = new Vector3(speed, 0, 0);
+        body.AddComponent<VehicleCollision>();
+        return rigidbody;
+    }
+
     [Fact]
     public void BumpPushesAPlayerByMinusVelocityTimesMassTimesFactor()
     {
-        GameObject Body(string tag, Vector3 position)
-        {
-            var body = new GameObject(tag);
-            body.tag = tag;
-            RaceScene.Box(body, position, Vector3.one * 2, false);
-            body.AddComponent<Rigidbody>().mass = 1000;
-            body.AddComponent<VehicleCollision>();
-            return body;
-        }
-        var hitter = Body("Untagged", Vector3.zero);
-        var player = Body("Player", new Vector3(2.1f, 0, 0));
-        var wall = Body("Wall", new Vector3(0, 0, 1.9f));
-        hitter.GetComponent<Rigidbody>().velocity = new Vector3(10, 0, 0);
+        var hitter = Body("Untagged", Vector3.zero, 1000, 10);
+        var player = Body("Player", new Vector3(2.1f, 0, 0), 1000, 0);
+        var wall = Body("Wall", new Vector3(0, 0, 1.9f), 1000, 0);
 
-        PlayerLoop.Frame(0.02f);
+        Play.Seconds(0.04f);
 
-        Assert.Equal(new Vector3(-3, 0, 0), player.GetComponent<Rigidbody>().velocity);
-        Assert.Equal(Vector3.zero, wall.GetComponent<Rigidbody>().velocity);
+        Assert.Equal(new Vector3(-3, 0, 0), player.velocity);
+        Assert.Equal(Vector3.zero, wall.velocity);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void HeadOnBumpPushesEachCarByTheOthersVelocityFromBeforeTheContact(bool heavyFirst)
+    {
+        var first = Body("Player", heavyFirst ? Vector3.zero : new Vector3(2.1f, 0, 0), heavyFirst ? 1000 : 500, heavyFirst ? 10 : -4);
+        var second = Body("Player", heavyFirst ? new Vector3(2.1f, 0, 0) : Vector3.zero, heavyFirst ? 500 : 1000, heavyFirst ? -4 : 10);
+        var (heavy, light) = heavyFirst ? (first, second) : (second, first);
+
+        Play.Seconds(0.04f);
+
+        Assert.Equal((new Vector3(10.6f, 0, 0), new Vector3(-10, 0, 0)), (heavy.velocity, light.velocity));
     }
 
     [Fact]

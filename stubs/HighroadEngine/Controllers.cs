@@ -16,7 +16,7 @@ namespace MoreMountains.HighroadEngine
 
         protected RaceManager _raceManager;
         protected Transform[] _checkpoints;
-        /// <summary>The checkpoint to reach next; the first is the start line.</summary>
+        /// <summary>The checkpoint to reach next; the last is the start line.</summary>
         protected int _currentWaypoint;
 
         public bool IsPlaying { get; protected set; }
@@ -46,7 +46,7 @@ namespace MoreMountains.HighroadEngine
 
         public void VerticalPosition(float value) => CurrentGasPedalAmount = value;
 
-        /// <summary>Each checkpoint reached in order scores; passing the start line again makes a lap.</summary>
+        /// <summary>Each checkpoint reached in order scores; passing the last one, the start line, makes a lap.</summary>
         protected virtual void OnTriggerEnter(Collider other)
         {
             if (_checkpoints.Length == 0 || other.transform != _checkpoints[_currentWaypoint])
@@ -54,11 +54,11 @@ namespace MoreMountains.HighroadEngine
                 return;
             }
             Score++;
-            if (_currentWaypoint == 0 && Score > 1)
+            _currentWaypoint = (_currentWaypoint + 1) % _checkpoints.Length;
+            if (_currentWaypoint == 0)
             {
                 CurrentLap++;
             }
-            _currentWaypoint = (_currentWaypoint + 1) % _checkpoints.Length;
         }
     }
 

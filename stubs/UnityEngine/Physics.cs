@@ -11,24 +11,24 @@ namespace UnityEngine
     {
         Force,
         Acceleration,
-        Impulse,
-        VelocityChange
+        Impulse
     }
 
     public class Rigidbody : Component
     {
         [NonSerialized] Vector3? movePosition;
         [NonSerialized] Quaternion? moveRotation;
+        [NonSerialized] Vector3 velocityToAdd;
 
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
 
+        /// <summary>Takes effect at the next physics step, as in Unity.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            float scale = mode == ForceMode.Force ? Time.fixedDeltaTime / mass : mode == ForceMode.Acceleration ? Time.fixedDeltaTime
-                : mode == ForceMode.Impulse ? 1f / mass : 1f;
-            velocity += force * scale;
+            float scale = mode == ForceMode.Force ? Time.fixedDeltaTime / mass : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f / mass;
+            velocityToAdd += force * scale;
         }
 
         /// <summary>As AddForce: the stand-in turns no body by a force off its centre.</summary>
@@ -44,6 +44,8 @@ namespace UnityEngine
             transform.rotation = moveRotation ?? transform.rotation;
             movePosition = null;
             moveRotation = null;
+            velocity += velocityToAdd;
+            velocityToAdd = Vector3.zero;
             velocity *= Mathf.Clamp01(1f - drag * deltaTime);
             transform.position += velocity * deltaTime;
         }
