@@ -157,9 +157,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
-        public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, routine);
-
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, null);
+        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
             => PlayerLoop.Invoke(this, methodName, time, repeatRate);

@@ -64,8 +64,9 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>
-        /// Runs one frame: Start for the new behaviours, FixedUpdate and one physics step, Update,
-        /// coroutines, Invoke timers, LateUpdate, end-of-frame coroutines and the delayed Destroys.
+        /// Runs one frame: Start for the new behaviours that are active and enabled at their turn,
+        /// FixedUpdate and one physics step, Update, coroutines, Invoke timers, LateUpdate,
+        /// end-of-frame coroutines and the delayed Destroys.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -74,8 +75,11 @@ namespace UnityEngine
             Time.time += deltaTime;
             foreach (var behaviour in Live().Where(b => !b.started))
             {
-                behaviour.started = true;
-                Send(behaviour, "Start");
+                if (behaviour.isActiveAndEnabled)
+                {
+                    behaviour.started = true;
+                    Send(behaviour, "Start");
+                }
             }
             SendAll("FixedUpdate");
             Physics.Step(deltaTime);
@@ -185,9 +189,9 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var coroutine in coroutines.Where(c => c.owner == owner && (routine == null || c.routine == routine)))
+            foreach (var coroutine in coroutines.Where(c => c.owner == owner))
             {
                 coroutine.Stop();
             }
