@@ -36,10 +36,12 @@ namespace MoreMountains.HighroadEngine
         protected bool _isPlaying;
         protected float _currentGameTime;
 
+        /// <summary>Online is known before any Start, whatever the order of the components.</summary>
+        protected virtual void Awake() => _isNetworkMode = OnlineLobbyManager.Instance != null;
+
         /// <summary>Spawns the lobby's players, or the test players for an empty lobby, and starts the race; online, the server starts it.</summary>
         public virtual void Start()
         {
-            _isNetworkMode = OnlineLobbyManager.Instance != null;
             if (_isNetworkMode)
             {
                 return;
