@@ -47,7 +47,7 @@ namespace HardCrash.Boost
                 yield break;
             }
             var body = player.GetComponent<Rigidbody>();
-            for (float time = 0f; time < accelerationTime; time += Time.fixedDeltaTime)
+            for (float time = 0f; time < accelerationTime; time += Time.deltaTime)
             {
                 body.AddForce(player.transform.forward * acceleration, ForceMode.Acceleration);
                 yield return null;

@@ -167,6 +167,7 @@ namespace UnityEngine.Networking
     {
         public enum TransformSyncMode
         {
+            SyncNone,
             SyncTransform,
             SyncRigidbody3D
         }
@@ -176,10 +177,6 @@ namespace UnityEngine.Networking
     }
 
     public sealed class CommandAttribute : Attribute
-    {
-    }
-
-    public sealed class ClientRpcAttribute : Attribute
     {
     }
 
