@@ -41,10 +41,10 @@ public class RaceScene
         ground.gameObject.layer = GroundLayer;
         Checkpoints = new[] { new Vector3(40, 0, 0), new Vector3(0, 0, 25), new Vector3(-40, 0, 0), new Vector3(0, 0, -25) }
             .Select((p, i) => Box(Make("Checkpoint" + i), p, i % 2 == 1 ? new Vector3(2, 4, 14) : new Vector3(14, 4, 2), true).transform).ToArray();
-        foreach (var checkpoint in Checkpoints)
+        for (int i = 0; i < Checkpoints.Length; i++)
         {
-            checkpoint.gameObject.tag = "Checkpoint";
-            checkpoint.rotation = Quaternion.Euler(0, -90 * System.Array.IndexOf(Checkpoints, checkpoint), 0);
+            Checkpoints[i].gameObject.tag = "Checkpoint";
+            Checkpoints[i].rotation = Quaternion.Euler(0, -90 * i, 0);
         }
 
         Cars = new[] { "Twister", "Blitz", "Chaser", "Storm" }.Select(Car).ToArray();

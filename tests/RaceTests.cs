@@ -402,9 +402,10 @@ public class RaceTests
     [InlineData(false)]
     public void HeadOnBumpPushesEachCarByTheOthersVelocityFromBeforeTheContact(bool heavyFirst)
     {
-        var first = Body("Player", heavyFirst ? Vector3.zero : new Vector3(2.1f, 0, 0), heavyFirst ? 1000 : 500, heavyFirst ? 10 : -4);
-        var second = Body("Player", heavyFirst ? new Vector3(2.1f, 0, 0) : Vector3.zero, heavyFirst ? 500 : 1000, heavyFirst ? -4 : 10);
-        var (heavy, light) = heavyFirst ? (first, second) : (second, first);
+        Rigidbody Heavy() => Body("Player", Vector3.zero, 1000, 10);
+        var heavy = heavyFirst ? Heavy() : null;
+        var light = Body("Player", new Vector3(2.1f, 0, 0), 500, -4);
+        heavy ??= Heavy();
 
         Play.Seconds(0.04f);
 

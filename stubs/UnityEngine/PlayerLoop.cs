@@ -73,13 +73,10 @@ namespace UnityEngine
             frameCount++;
             Time.deltaTime = Time.unscaledDeltaTime = Time.fixedDeltaTime = deltaTime;
             Time.time += deltaTime;
-            foreach (var behaviour in Live().Where(b => !b.started))
+            foreach (var behaviour in Live().Where(b => !b.started && b.isActiveAndEnabled))
             {
-                if (behaviour.isActiveAndEnabled)
-                {
-                    behaviour.started = true;
-                    Send(behaviour, "Start");
-                }
+                behaviour.started = true;
+                Send(behaviour, "Start");
             }
             SendAll("FixedUpdate");
             Physics.Step(deltaTime);

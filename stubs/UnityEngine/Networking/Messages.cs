@@ -55,6 +55,6 @@ namespace UnityEngine.Networking
 
         public Quaternion ReadQuaternion() => new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle());
 
-        public GameObject ReadGameObject() => NetworkIdentity.spawned.TryGetValue(reader.ReadUInt32(), out var identity) ? identity.gameObject : null;
+        public GameObject ReadGameObject() => NetworkIdentity.spawned.TryGetValue(ReadNetworkId().Value, out var identity) ? identity.gameObject : null;
     }
 }
