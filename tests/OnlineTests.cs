@@ -88,6 +88,7 @@ public class OnlineTests
     public void ServerEnablesAndDisablesEveryCarThroughItsRpcAndListsThem()
     {
         var (scene, local, remote) = OnlineRace();
+        NetworkServer.connections.Insert(0, null);
         PlayerLoop.Frame(0.02f);
 
         Assert.True(local.GetComponent<BaseController>().IsPlaying);

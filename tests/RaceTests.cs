@@ -385,7 +385,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void BumpPushesAPlayerByMinusVelocityTimesMassTimesFactor()
+    public void BumpPushesAPlayerByVelocityTimesMassTimesFactor()
     {
         var hitter = Body("Untagged", Vector3.zero, 1000, 10);
         var player = Body("Player", new Vector3(2.1f, 0, 0), 1000, 0);
@@ -393,7 +393,7 @@ public class RaceTests
 
         Play.Seconds(0.04f);
 
-        Assert.Equal(new Vector3(-3, 0, 0), player.velocity);
+        Assert.Equal(new Vector3(3, 0, 0), player.velocity);
         Assert.Equal(Vector3.zero, wall.velocity);
     }
 
@@ -409,7 +409,7 @@ public class RaceTests
 
         Play.Seconds(0.04f);
 
-        Assert.Equal((new Vector3(10.6f, 0, 0), new Vector3(-10, 0, 0)), (heavy.velocity, light.velocity));
+        Assert.Equal((new Vector3(9.4f, 0, 0), new Vector3(2, 0, 0)), (heavy.velocity, light.velocity));
     }
 
     [Fact]
@@ -482,21 +482,30 @@ public class RaceTests
     public void ObstaclesOnTheCameraRayTurnTransparentAndBack()
     {
         var scene = Play.Race(0);
-        var car = Play.Car("player1");
+        var car = Play.Car("player1").transform.position;
+        var camera = scene.Views[0].MyCamera.transform;
+        camera.localPosition = new Vector3(0, 0, -20);
         var original = new Material(Shader.Find("Standard"));
-        var obstacle = new GameObject("tree");
-        var renderer = obstacle.AddComponent<MeshRenderer>();
-        renderer.sharedMaterials = new[] { original };
-        RaceScene.Box(obstacle, (scene.Views[0].MyCamera.transform.position + car.transform.position) / 2, Vector3.one * 4, false);
-        obstacle.AddComponent<ObjectTransparent>();
+        MeshRenderer Obstacle(Vector3 position)
+        {
+            var obstacle = new GameObject("tree");
+            var renderer = obstacle.AddComponent<MeshRenderer>();
+            renderer.sharedMaterials = new[] { original };
+            RaceScene.Box(obstacle, position, Vector3.one * 4, false);
+            obstacle.AddComponent<ObjectTransparent>();
+            return renderer;
+        }
+        var renderer = Obstacle((camera.position + car) / 2);
+        var beyond = Obstacle(car * 2 - camera.position);
 
         Play.Seconds(0.1f);
         var seeThrough = renderer.sharedMaterials[0];
         Assert.NotSame(original, seeThrough);
         Assert.Equal("Mobile/Transparent", seeThrough.shader.name);
         Assert.Equal("Standard", original.shader.name);
+        Assert.Same(original, beyond.sharedMaterials[0]);
 
-        obstacle.transform.position = Vector3.one * 1000;
+        renderer.transform.position = Vector3.one * 1000;
         Play.Seconds(0.1f);
         Assert.Same(original, renderer.sharedMaterials[0]);
     }

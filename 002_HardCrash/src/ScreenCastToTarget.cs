@@ -36,7 +36,7 @@ namespace HardCrash
 
                 var ray = new Ray(cameraPos, targetPos - cameraPos);
                 // Only the hit transform itself is checked for ObjectTransparent, not its parents.
-                var objects = Physics.RaycastAll(ray).
+                var objects = Physics.RaycastAll(ray, Vector3.Distance(cameraPos, targetPos)).
                     Select(x => x.transform.GetComponent<ObjectTransparent>()).
                     Where(x => x != null).
                     ToArray();

@@ -13,7 +13,7 @@ public class VehicleCollision : MonoBehaviour {
 		//пров на игрок
 		if (collision.transform.tag == "Player") {
 			foreach (ContactPoint contact in collision.contacts) {
-				collision.rigidbody.AddForceAtPosition(-rigidbody.velocity * rigidbody.mass * VehicleController.COLLISION_CARS_FACTOR / collision.contacts.Length, contact.point, ForceMode.Impulse);
+				collision.rigidbody.AddForceAtPosition(rigidbody.velocity * rigidbody.mass * VehicleController.COLLISION_CARS_FACTOR / collision.contacts.Length, contact.point, ForceMode.Impulse);
 			}
 		}
 	}

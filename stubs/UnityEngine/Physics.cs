@@ -102,8 +102,8 @@ namespace UnityEngine
     {
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        /// <summary>Every collider the ray passes through, however far.</summary>
-        public static RaycastHit[] RaycastAll(Ray ray) => Hits(ray, float.PositiveInfinity).ToArray();
+        /// <summary>Every collider the ray passes through within maxDistance.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => Hits(ray, maxDistance).ToArray();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
             => Hits(new Ray(origin, direction), maxDistance).Any(h => (layerMask & 1 << h.collider.gameObject.layer) != 0);

@@ -58,6 +58,10 @@ namespace HardCrash.Effects
             if (isTransparancy)
             {
                 isTransparancy = false;
+                foreach (var m in renderer.sharedMaterials)
+                {
+                    Destroy(m);
+                }
                 renderer.sharedMaterials = sharedMaterials;
             }
         }

@@ -23,10 +23,14 @@ namespace HardCrash.Online
             else
             {
                 // Every player controller on every connection is visited, so a connection with
-                // several local players gets each of its vehicles enabled. Objects without a
-                // NetworkVehicleController are skipped.
+                // several local players gets each of its vehicles enabled. Null connections and
+                // objects without a NetworkVehicleController are skipped.
                 foreach (var conn in NetworkServer.connections)
                 {
+                    if (conn == null)
+                    {
+                        continue;
+                    }
                     foreach (var pc in conn.playerControllers)
                     {
                         var nvc = pc.gameObject.GetComponent<NetworkVehicleController>();
@@ -50,6 +54,10 @@ namespace HardCrash.Online
             {
                 foreach (var conn in NetworkServer.connections)
                 {
+                    if (conn == null)
+                    {
+                        continue;
+                    }
                     foreach (var pc in conn.playerControllers)
                     {
                         var nvc = pc.gameObject.GetComponent<NetworkVehicleController>();
