@@ -49,13 +49,8 @@ public class NetworkVehicleControllerHC : NetworkVehicleController {
 			_controller.DisableControls(playerControllerId);
 		}
 	}
-	private void UNetVersion() {
-	}
-
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll) {
-		bool flag1 = default(bool);
-		bool flag1_2 = base.OnSerialize(writer, forceAll);
-		return flag1 || flag1_2;
+		return base.OnSerialize(writer, forceAll);
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState) {

@@ -27,12 +27,9 @@ public class VehicleBoostUseNet : NetworkBehaviour, IBoostsSpawnOnUse {
                 
 	static int kCmdCmdSpawnUseBomb;
                 
-	private void UNetVersion() {
-	}
-
 	protected static void InvokeCmdCmdSpawnUseBomb(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"Command CmdSpawnUseBomb called on client.");
+			Debug.LogError("Command CmdSpawnUseBomb called on client.");
 			return;
 		}
 		((VehicleBoostUseNet)obj).CmdSpawnUseBomb(reader.ReadVector3());
@@ -40,7 +37,7 @@ public class VehicleBoostUseNet : NetworkBehaviour, IBoostsSpawnOnUse {
 
 	protected static void InvokeCmdCmdSpawnUseRocket(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"Command CmdSpawnUseRocket called on client.");
+			Debug.LogError("Command CmdSpawnUseRocket called on client.");
 			return;
 		}
 		((VehicleBoostUseNet)obj).CmdSpawnUseRocket(reader.ReadVector3(), reader.ReadQuaternion());
@@ -48,39 +45,39 @@ public class VehicleBoostUseNet : NetworkBehaviour, IBoostsSpawnOnUse {
 
 	public void CallCmdSpawnUseBomb(Vector3 position) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"Command function CmdSpawnUseBomb called on server.");
+			Debug.LogError("Command function CmdSpawnUseBomb called on server.");
 			return;
 		}
 		if (isServer) {
 			CmdSpawnUseBomb(position);
 			return;
 		}
-		NetworkWriter writer1 = new NetworkWriter();
-		writer1.Write((short)0);
-		writer1.Write((short)5);
-		writer1.WritePackedUInt32((uint)kCmdCmdSpawnUseBomb);
-		writer1.Write(GetComponent<NetworkIdentity>().netId);
-		writer1.Write(position);
-		SendCommandInternal(writer1, 0, "CmdSpawnUseBomb");
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)5);
+		writer.WritePackedUInt32((uint)kCmdCmdSpawnUseBomb);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.Write(position);
+		SendCommandInternal(writer, 0, "CmdSpawnUseBomb");
 	}
 
 	public void CallCmdSpawnUseRocket(Vector3 position, Quaternion rotation) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"Command function CmdSpawnUseRocket called on server.");
+			Debug.LogError("Command function CmdSpawnUseRocket called on server.");
 			return;
 		}
 		if (isServer) {
 			CmdSpawnUseRocket(position, rotation);
 			return;
 		}
-		NetworkWriter writer1 = new NetworkWriter();
-		writer1.Write((short)0);
-		writer1.Write((short)5);
-		writer1.WritePackedUInt32((uint)kCmdCmdSpawnUseRocket);
-		writer1.Write(GetComponent<NetworkIdentity>().netId);
-		writer1.Write(position);
-		writer1.Write(rotation);
-		SendCommandInternal(writer1, 0, "CmdSpawnUseRocket");
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)5);
+		writer.WritePackedUInt32((uint)kCmdCmdSpawnUseRocket);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.Write(position);
+		writer.Write(rotation);
+		SendCommandInternal(writer, 0, "CmdSpawnUseRocket");
 	}
                 
 	static VehicleBoostUseNet() {
@@ -92,8 +89,7 @@ public class VehicleBoostUseNet : NetworkBehaviour, IBoostsSpawnOnUse {
 	}
 
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll) {
-		bool flag1 = default(bool);
-		return flag1;
+		return false;
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState) {

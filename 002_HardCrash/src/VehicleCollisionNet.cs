@@ -42,9 +42,6 @@ public class VehicleCollisionNet : NetworkBehaviour {
 	
 	static int kTargetRpcTargetCollision;
                 
-	private void UNetVersion() {
-	}
-
 	protected static void InvokeRpcTargetCollision(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkClient.active) {
 			Debug.LogError("TargetRPC TargetCollision called on server.");
@@ -58,15 +55,15 @@ public class VehicleCollisionNet : NetworkBehaviour {
 			Debug.LogError("TargetRPC Function TargetCollision called on client.");
 			return;
 		}
-		NetworkWriter writer1 = new NetworkWriter();
-		writer1.Write((short)0);
-		writer1.Write((short)2);
-		writer1.WritePackedUInt32((uint)kTargetRpcTargetCollision);
-		writer1.Write(GetComponent<NetworkIdentity>().netId);
-		writer1.Write(player);
-		writer1.Write(power);
-		writer1.Write(position);
-		SendTargetRPCInternal(target, writer1, 0, "TargetCollision");
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kTargetRpcTargetCollision);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.Write(player);
+		writer.Write(power);
+		writer.Write(position);
+		SendTargetRPCInternal(target, writer, 0, "TargetCollision");
 	}
                 
 	static VehicleCollisionNet() {
@@ -76,8 +73,7 @@ public class VehicleCollisionNet : NetworkBehaviour {
 	}
 
 	public override bool OnSerialize(NetworkWriter writer, bool forceAll) {
-		bool flag1 = default(bool);
-		return flag1;
+		return false;
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState) {

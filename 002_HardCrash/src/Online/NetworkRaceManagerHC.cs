@@ -11,14 +11,14 @@ namespace HardCrash.Online
     /// </summary>
     public class NetworkRaceManagerHC : NetworkRaceManager
     {
-        [ServerAttribute]
+        [Server]
         public override void EnableControlForPlayers()
         {
             // This only runs while a server is active. On a client it logs a warning and changes
             // nothing.
             if (!NetworkServer.active)
             {
-                Debug.LogWarning((System.Object)"[Server] function \'System.Void HardCrash.Online.NetworkRaceManagerHC::EnableControlForPlayers()\' called on client");
+                Debug.LogWarning("[Server] function \'System.Void HardCrash.Online.NetworkRaceManagerHC::EnableControlForPlayers()\' called on client");
             }
             else
             {
@@ -43,12 +43,12 @@ namespace HardCrash.Online
             }
         }
 
-        [ServerAttribute]
+        [Server]
         public override void DisableControlForPlayers()
         {
             if (!NetworkServer.active)
             {
-                Debug.LogWarning((System.Object)"[Server] function \'System.Void HardCrash.Online.NetworkRaceManagerHC::DisableControlForPlayers()\' called on client");
+                Debug.LogWarning("[Server] function \'System.Void HardCrash.Online.NetworkRaceManagerHC::DisableControlForPlayers()\' called on client");
             }
             else
             {
@@ -70,15 +70,15 @@ namespace HardCrash.Online
             }
         }
 
-        [ServerAttribute]
+        [Server]
         protected override List<BaseController> UpdatePlayersList()
         {
             // On a client this returns null rather than an empty list, so callers must check for
             // null.
             if (!NetworkServer.active)
             {
-                Debug.LogWarning((System.Object)"[Server] function \'System.Collections.Generic.List`1<MoreMountains.HighroadEngine.BaseController> HardCrash.Online.NetworkRaceManagerHC::UpdatePlayersList()\' called on client");
-                return (List<BaseController>) null;
+                Debug.LogWarning("[Server] function \'System.Collections.Generic.List`1<MoreMountains.HighroadEngine.BaseController> HardCrash.Online.NetworkRaceManagerHC::UpdatePlayersList()\' called on client");
+                return null;
             }
             List<BaseController> retList = new List<BaseController>();
 
@@ -90,10 +90,9 @@ namespace HardCrash.Online
                 {
                     foreach (var pc in conn.playerControllers)
                     {
-                        PlayerController playerController = pc;
-                        if (playerController != null && playerController.gameObject != null)
+                        if (pc != null && pc.gameObject != null)
                         {
-                            BaseController baseController = playerController.gameObject.GetComponent<BaseController>();
+                            BaseController baseController = pc.gameObject.GetComponent<BaseController>();
                             if (baseController != null)
                             {
                                 retList.Add(baseController);
@@ -106,23 +105,15 @@ namespace HardCrash.Online
             return retList;
         }
 
-        private void UNetVersion()
-        {
-        }
-
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool flag1 = false;
             // No state of its own is written, so the dirty result comes only from the base class.
-            bool flag2 = base.OnSerialize(writer, forceAll);
-            return flag1 | flag2;
+            return base.OnSerialize(writer, forceAll);
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)
         {
             base.OnDeserialize(reader, initialState);
         }
-
-        public NetworkRaceManagerHC() {}
     }
 }

@@ -26,15 +26,9 @@ namespace HardCrash.Online
 
         }
 
-        private void UNetVersion()
-        {
-        }
-
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool flag1 = false;
-            bool flag2 = base.OnSerialize(writer, forceAll);
-            return flag1 | flag2;
+            return base.OnSerialize(writer, forceAll);
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)
