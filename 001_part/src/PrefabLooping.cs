@@ -18,8 +18,6 @@ public partial class PrefabLooping : MonoBehaviour
     {
         if (!gameObject.activeSelf) return;
 
-        var myPart = default(GameObject);
-        
         var pos = transform.position;
         // Each axis is offset independently, so spawns fall within a cube of half-width
         // positionFactor.
@@ -27,8 +25,8 @@ public partial class PrefabLooping : MonoBehaviour
         pos.y = pos.y + Random.Range(-positionFactor, positionFactor);
         pos.z = pos.z + Random.Range(-positionFactor, positionFactor);
         
-        myPart = Instantiate(FXLoop, pos, transform.rotation);
+        var myPart = Instantiate(FXLoop, pos, transform.rotation);
         
-        Destroy(myPart.gameObject, killtime);
+        Destroy(myPart, killtime);
     }
 }

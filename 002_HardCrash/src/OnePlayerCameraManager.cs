@@ -189,7 +189,7 @@ namespace HardCrash
 
         protected virtual void UpdateCamera()
         {
-            if ((bool)this.MyCamera)
+            if (this.MyCamera)
             {
                 this.myCamera.transform.localRotation = Quaternion.identity;
                 this.myCamera.transform.localScale = Vector3.one;
@@ -212,7 +212,7 @@ namespace HardCrash
                 this.myCamera.nearClipPlane = 0.01f;
                 if (this.Cameras[this.cameraNum] is FollowCamera3DSplit)
                 {
-                    ((FollowCamera3DSplit)this.Cameras[this.cameraNum])?.SetCameraPosition();
+                    ((FollowCamera3DSplit)this.Cameras[this.cameraNum]).SetCameraPosition();
                     return;
                 }
             }
@@ -231,18 +231,18 @@ namespace HardCrash
             SetCarTextHelpEnable(true);
 
             var id = Target.GetComponent<VehicleController>().CarId;
-            string temp;
+            string buttonName;
             // An id outside buttonNames gives an empty button name, e.g. "Press  again to return
             // to track". The text stays for the given seconds of scaled time.
             if (id < 0 || id >= buttonNames.Length)
             {
-                temp = string.Empty;
+                buttonName = string.Empty;
             }
             else
             {
-                temp = buttonNames[id];
+                buttonName = buttonNames[id];
             }
-            SetCarTextHelp(startString + temp + endString);
+            SetCarTextHelp(startString + buttonName + endString);
 
             yield return new WaitForSeconds(time);
 

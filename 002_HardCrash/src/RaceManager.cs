@@ -66,7 +66,7 @@ namespace HardCrash
         }
 
         [SerializeField]
-        [HeaderAttribute("HardCrash variables")]
+        [Header("HardCrash variables")]
         protected OnePlayerCameraManager lastFrontCameraController;
 
         [SerializeField]
@@ -142,9 +142,7 @@ namespace HardCrash
                     // Only the front camera's controllers are offered for switching; in split mode
                     // the list is empty.
                     _cameraControllersAvailable = this.lastFrontCameraController.GetComponents<CameraController>();
-                    List<OnePlayerCameraManager> temp = new List<OnePlayerCameraManager>();
-                    temp.Add(lastFrontCameraController);
-                    SetCamerasSplitScreen(temp);
+                    SetCamerasSplitScreen(new List<OnePlayerCameraManager> { lastFrontCameraController });
                 }
             }
             else
@@ -259,22 +257,22 @@ namespace HardCrash
             var players = (BotsFirstInStartingLine ? LocalLobbyManager.Instance.Players().Select(x => x.Value).OrderByDescending(x => x.IsBot).ToList() : new List<ILobbyPlayerInfo>(LocalLobbyManager.Instance.Players().Values));
             foreach (var player in players)
             {
-                GameObject players_tmp;
+                GameObject vehiclePrefab;
                 // A non-negative index picks a lobby prefab. Otherwise the car is loaded from
                 // Resources as "cars/" plus VehicleName.
                 if (player.VehicleSelectedIndex >= 0)
                 {
-                    players_tmp = LocalLobbyManager.Instance.AvailableVehiclesPrefabs[player.VehicleSelectedIndex];
+                    vehiclePrefab = LocalLobbyManager.Instance.AvailableVehiclesPrefabs[player.VehicleSelectedIndex];
                 }
                 else
                 {
-                    players_tmp = Resources.Load("cars/" + player.VehicleName) as GameObject;
+                    vehiclePrefab = Resources.Load("cars/" + player.VehicleName) as GameObject;
                 }
 
                 // Each player takes the next start position, so StartPositions must hold at least
                 // as many entries as there are players.
-                GameObject playerGO = Instantiate(players_tmp, StartPositions[currentStartPositionIndex],
-                    Quaternion.Euler(new Vector3(0, this.StartAngleDegree, 0))) as GameObject;
+                GameObject playerGO = Instantiate(vehiclePrefab, StartPositions[currentStartPositionIndex],
+                    Quaternion.Euler(new Vector3(0, this.StartAngleDegree, 0)));
 
                 var controller = playerGO.GetComponent<BaseController>();
                 // Players are stored by lobby Position, not spawn order, so grid order does not

@@ -91,7 +91,6 @@ public class VehicleAIHC : VehicleAI {
 			_targetWaypoint = _AIWaypoints[_currentWaypoint];
 		} else {
 			transform.position = _AIWaypoints[_currentWaypoint == 0 ? _AIWaypoints.Count - 1 : _currentWaypoint - 1];
-			transform.position = _AIWaypoints[_currentWaypoint == 0 ? _AIWaypoints.Count - 1 : _currentWaypoint - 1];
 		}
 	}
 

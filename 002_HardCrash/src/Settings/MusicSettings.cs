@@ -63,7 +63,7 @@ namespace HardCrash.Settings
                 // mixer is updated even on failure.
                 JsonUtility.FromJsonOverwrite(from, this);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 musicValue = 0.75f;
                 soundValue = 0.75f;

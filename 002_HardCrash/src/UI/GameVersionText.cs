@@ -13,8 +13,8 @@ namespace HardCrash.UI
         /// </summary>
         private void Start()
         {
-            Text text = this.text = this.text ?? GetComponent<Text>();
-            if (text != null)
+            this.text = this.text ?? GetComponent<Text>();
+            if (this.text != null)
             {
                 this.text.text = "V" + Application.version;
             }
